@@ -11,6 +11,7 @@ namespace AU {
 	public class frmMain : FormBase {
 		private System.Windows.Forms.Panel panel1;
 		private System.Windows.Forms.Button ExitButton;
+		private System.Windows.Forms.Button MinButton;
 		private System.Windows.Forms.Button SetupButton;
 		private System.Windows.Forms.StatusBar sbar;
 		private System.Windows.Forms.StatusBarPanel pnlCompanyName;
@@ -119,6 +120,7 @@ namespace AU {
 			this.UpdateButton = new System.Windows.Forms.Button();
 			this.SetupButton = new System.Windows.Forms.Button();
 			this.ExitButton = new System.Windows.Forms.Button();
+			this.MinButton = new System.Windows.Forms.Button();
 			this.sbar = new System.Windows.Forms.StatusBar();
 			this.pnlCompanyName = new System.Windows.Forms.StatusBarPanel();
 			this.pnlVer = new System.Windows.Forms.StatusBarPanel();
@@ -179,7 +181,8 @@ namespace AU {
 																				 this.RefreshButton,
 																				 this.UpdateButton,
 																				 this.SetupButton,
-																				 this.ExitButton});
+																				 this.ExitButton,
+																				 this.MinButton});
 			this.panel1.Location = new System.Drawing.Point(-6, -14);
 			this.panel1.Name = "panel1";
 			this.panel1.Size = new System.Drawing.Size(704, 54);
@@ -234,6 +237,16 @@ namespace AU {
 			this.ExitButton.TabIndex = 0;
 			this.ExitButton.Text = "退出";
 			this.ExitButton.Click += new System.EventHandler(this.ExitButton_Click);
+			// 
+			// MinButton
+			// 
+			this.MinButton.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+			this.MinButton.Location = new System.Drawing.Point(424, 18);
+			this.MinButton.Name = "MinButton";
+			this.MinButton.Size = new System.Drawing.Size(75, 26);
+			this.MinButton.TabIndex = 5;
+			this.MinButton.Text = "最小化";
+			this.MinButton.Click += new System.EventHandler(this.MinButton_Click);
 			// 
 			// sbar
 			// 
