@@ -14,7 +14,7 @@ namespace AU
 		[STAThread]
 		public static void Main()
 		{
-			Application.Run (new frmSvrMain());
+			Application.Run (new frmMain());
 		}
 	}
 }
