@@ -139,6 +139,7 @@ namespace AU
 				btByte=new byte[65536];
 				//读取数据
 				btByte = reader.ReadBytes(65536);
+				reader.Close();
 				if(btByte.GetUpperBound(0)==-1)
 				{
 					return "无法下载配置文件。";
@@ -378,6 +379,7 @@ namespace AU
 					labMsg.Text = "下载文件:" + fileName + " 开始:"+ dtStart.ToLongTimeString() + " 当前:" + DateTime.Now.ToLongTimeString() + ",进度: " + CountRead  .ToString ()+ " KB / " + FileSize + " KB,请稍候...";
 					Application.DoEvents();
 				}				
+				reader.Close();
 				writer.Close ();
 				//计算下载时间
 				TimeSpan TimeDiff =DateTime.Now.Subtract(dtStart);
