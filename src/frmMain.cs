@@ -1330,7 +1330,7 @@ namespace AU {
 		private static bool IsInFolder(string baseDir, string fileName){
 			if(fileName==null || fileName=="") return false;
 			try {
-				string root=Path.GetFullPath(baseDir).TrimEnd('\\','/')+"\\";
+				string root=Path.GetFullPath(baseDir).TrimEnd('\\','/')+Path.DirectorySeparatorChar;
 				string full=Path.GetFullPath(baseDir+@"\"+fileName);
 				return full.StartsWith(root,StringComparison.OrdinalIgnoreCase);
 			} catch {
