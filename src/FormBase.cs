@@ -318,7 +318,8 @@ namespace AU
 
 		public bool CheckProcess(string fileName)
 		{
-			return false;
+			//进程名称为不带扩展名的文件名
+			return System.Diagnostics.Process.GetProcessesByName(Path.GetFileNameWithoutExtension(fileName)).Length > 0;
 		}
 
 		public string DownFile(Label labMsg,string uri ,string fileName,string FileSize)
