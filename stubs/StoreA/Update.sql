@@ -1,0 +1,1 @@
+-- Stand-in SQL update file of store A01 (packed into StoreA.ARJ).
