@@ -133,12 +133,15 @@ namespace AU
 			}
 
 			byte[] btByte;
+			FileStream writer=null;
 			//写入文件
 			try
 			{
 				btByte=new byte[65536];
-				//读取数据
-				btByte = reader.ReadBytes(65536);
+				//读取全部数据
+				MemoryStream ms=new MemoryStream();
+				reader.BaseStream.CopyTo(ms);
+				btByte = ms.ToArray();
 				reader.Close();
 				if(btByte.GetUpperBound(0)==-1)
 				{
@@ -150,7 +153,7 @@ namespace AU
 				{
 					return "配置文件下载失败。原因：" + cltPath;
 				}
-				FileStream writer =new FileStream (cltPath,FileMode.Create,FileAccess.Write );
+				writer =new FileStream (cltPath,FileMode.Create,FileAccess.Write );
 				if(writer.CanWrite)
 				{
 					writer.Write (btByte,0,btByte.GetUpperBound(0)+1) ;
@@ -160,6 +163,8 @@ namespace AU
 			}
 			catch(Exception e)
 			{
+				reader.Close();
+				if(writer!=null) writer.Close();
 				return "配置文件下载失败。原因：" + e.Message;
 			}
 		}

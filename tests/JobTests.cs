@@ -53,6 +53,11 @@ namespace AU.Tests {
 			Assert.Equal("POS.EXE", form.ReadServerConfig("A0"));
 			Assert.Equal("StoreA", form.ReadStoreFlag("A01"));
 			Assert.Equal("A01", form.ReadStoreConfig(form.pSvrStoreConfig, "FStoreNo"));
+
+			// 列出很多文件的服务器配置超过 64 KB，也整个保存
+			Serve("App", "1.0.0.0", Enumerable.Range(0, 3000).Select(i => "Lib" + i + ".dll").ToArray());
+			Assert.Empty(Answer(OK, () => Click(form, "DownButton")));
+			Assert.Equal("Lib2999.dll", form.ReadServerConfig("A2999"));
 		}
 
 		[Fact]
