@@ -356,9 +356,10 @@ namespace AU
 			}
 			
 			//打开下载文件
+			Stream s = null;
 			try
 			{
-				Stream s = client.OpenRead ( down ); 
+				s = client.OpenRead ( down ); 
 				BinaryReader reader = new BinaryReader(s);
 				//下载的文件中读取的数量
 				int CountRead =0;
@@ -394,7 +395,9 @@ namespace AU
 			}
 			catch(Exception e)
 			{
+				if(s!=null) s.Close();
 				writer.Close ();
+				File.Delete(path);
 				string strErr = "下载" + down + "文件时发生错误，原因：" + e.Message;
 				labMsg.Text = strErr;
 				return strErr;
