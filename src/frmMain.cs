@@ -1225,8 +1225,10 @@ namespace AU {
 				string strLines=sReader.ReadToEnd();
 			} catch (Exception er) {
 				this.ShowError("文件解压缩失败："+er.Message+"。");
+				return false;
 			}		
 			do {} while (!myProcess.HasExited);				
+			myProcess.Close();
 			return true;
 		}
 		// 复制解压文件到执行目录

@@ -106,6 +106,18 @@ namespace AU.Tests {
 			}
 			Assert.False(Directory.Exists(ClientPath));
 
+			// 服务器上没有 ARJ32.EXE：下载失败，不留下文件；无法启动的 ARJ32.EXE：报错，不复制
+			string arj = Path.Combine(Here, "ARJ32.EXE");
+			File.Move(arj, arj + ".bak");
+			try {
+				Assert.StartsWith("下载" + Server.Url + "ARJ32.EXE文件时发生错误", Answer(OK, () => Click(form, "UpdateAppButton")).Last());
+				Assert.False(File.Exists(arj));
+				File.WriteAllText(arj, "");
+				Assert.StartsWith("文件解压缩失败", Answer(OK, () => Click(form, "UpdateAppButton")).Last());
+			}
+			finally { File.Delete(arj); File.Move(arj + ".bak", arj); }
+			Assert.False(File.Exists(Path.Combine(ClientPath, "POS.EXE")));
+
 			Assert.StartsWith("下载成功，共耗时间", Answer(OK, () => Click(form, "UpdateAppButton")).Last());
 			Assert.True(File.Exists(Path.Combine(ClientPath, "POS.EXE")) && File.Exists(Path.Combine(ClientPath, "POSLib.dll")));
 			Assert.False(Directory.Exists(Path.Combine(Here, "App")) || File.Exists(Path.Combine(Here, "App.ARJ")));
