@@ -809,7 +809,7 @@ namespace AU {
 		}
 
 		private void timer1_Tick(object sender, System.EventArgs e) {
-			pnlDate.Text=System.DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss");
+			pnlDate.Text=System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 		}
 		// 参数设置
 		private void SetupButton_Click(object sender, System.EventArgs e) {
