@@ -78,11 +78,11 @@ namespace AU
 			//写参数配置和初始化文件数据个数
 			try
 			{
-				writer.AddResource   ("SvrAddr",arrServerInfo[0].ToString() );
-				writer.AddResource   ("FileName" ,arrServerInfo[1].ToString ()) ;
-				writer.AddResource   ("FileSize" ,arrServerInfo[2].ToString ()) ;
-				writer.AddResource   ("CltPath" ,arrServerInfo[3].ToString () );
-				writer.AddResource   ("Freq",arrServerInfo[4].ToString ()) ;
+				writer.AddResource   ("SvrAddr",arrServerInfo[0] );
+				writer.AddResource   ("FileName" ,arrServerInfo[1]) ;
+				writer.AddResource   ("FileSize" ,arrServerInfo[2]) ;
+				writer.AddResource   ("CltPath" ,arrServerInfo[3] );
+				writer.AddResource   ("Freq",arrServerInfo[4]) ;
 				writer.AddResource   ("FileNums",i.ToString () );
 
 				for (int j=0;j<lvwFile.Items.Count ;j++)
@@ -137,7 +137,6 @@ namespace AU
 			//写入文件
 			try
 			{
-				btByte=new byte[65536];
 				//读取全部数据
 				MemoryStream ms=new MemoryStream();
 				reader.BaseStream.CopyTo(ms);
@@ -364,7 +363,6 @@ namespace AU
 				//下载的文件中读取的数量
 				int CountRead =0;
 				byte[] btByte;
-				btByte=new byte[itemp];
 				while(true)
 				{
 					CountRead = CountRead + (itemp/1024);

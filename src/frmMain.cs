@@ -873,17 +873,17 @@ namespace AU {
 			StartMonitor();
 		}
 		private bool SaveClientStoreConfig(){
-			string DownFile=this.DownConfig(this.txtSvrAddr.Text.ToString(),this.pServerBin,this.pCltServerFile);
+			string DownFile=this.DownConfig(this.txtSvrAddr.Text,this.pServerBin,this.pCltServerFile);
 			if(DownFile!=""){this.ShowMsg(DownFile); pnlDate.Text="无法服务器配置文件下载。"; return false;}
 
 			string fSerialID=ReadStoreConfig(pCltStoreConfig,"FSerialID");
 
-			string svrAddr=this.txtSvrAddr.Text.ToString()+"//Data//";
+			string svrAddr=this.txtSvrAddr.Text+"//Data//";
 			DownFile=this.DownConfig(svrAddr,this.pStoreListBin,this.pCltStoreList);
 			if(DownFile!="")
 			{this.ShowMsg(DownFile); pnlDate.Text="无法下载店铺列表文件。";}
 				
-			string fFlag=ReadStoreFlag(this.txtClientFlag.Text.ToString());
+			string fFlag=ReadStoreFlag(this.txtClientFlag.Text);
 			if(fFlag==""){ShowMsg("无法获取店铺识别码，无法下载店铺数据配置文件。");} 
 			else
 			{
@@ -934,11 +934,11 @@ namespace AU {
 				this.ShowMsg("无法建立资源文件，原因："+er.Message);
 				return false;}
 			try {
-				rw.AddResource("SvrAddr",txtSvrAddr.Text.ToString());
+				rw.AddResource("SvrAddr",txtSvrAddr.Text);
 				rw.AddResource("FileName",txtCompress.Tag.ToString());
 				rw.AddResource("FileSize",txtFileSize.Tag.ToString());
-				rw.AddResource("CltPath",txtPath.Text.ToString());
-				rw.AddResource("CltFlag",txtClientFlag.Text.ToString());
+				rw.AddResource("CltPath",txtPath.Text);
+				rw.AddResource("CltFlag",txtClientFlag.Text);
 				rw.AddResource("Freq",labUpdateFreq.Tag.ToString());
 				rw.Generate();
 				rw.Close();
@@ -961,16 +961,16 @@ namespace AU {
 			// 控制参数设置窗体
 			SetControlState(false);
 
-			string DownMsg=this.DownConfig(this.txtSvrAddr.Text.ToString(),pServerBin,pCltServerFile);
+			string DownMsg=this.DownConfig(this.txtSvrAddr.Text,pServerBin,pCltServerFile);
 			if(DownMsg!=""){this.ShowMsg(DownMsg); pnlDate.Text="无法服务器配置文件下载。";}
 			else{
 				ReadSvrConfig();}
 			
-			string svrAddr=this.txtSvrAddr.Text.ToString()+"//Data//";
+			string svrAddr=this.txtSvrAddr.Text+"//Data//";
 			DownMsg=this.DownConfig(svrAddr,pStoreListBin,pCltStoreList);
 			if(DownMsg!=""){ShowMsg(DownMsg); pnlDate.Text="无法下载店铺列表文件。";}
 				
-			string fFlag=this.ReadStoreFlag(this.txtClientFlag.Text.ToString());
+			string fFlag=this.ReadStoreFlag(this.txtClientFlag.Text);
 			if(fFlag==""){this.ShowMsg("无法获取店铺识别码，无法下载店铺数据配置文件。");} 
 			else
 			{
@@ -995,8 +995,8 @@ namespace AU {
 				newxmldoc.XmlResolver=null;
 				newxmldoc.Load("AppConfig.xml");
 				foreach(XmlElement xn in newxmldoc.DocumentElement){
-					string xName=((XmlElement)xn)["varName"].InnerText.ToUpper().Trim().ToString();
-					string xValue=((XmlElement)xn)["varValue"].InnerText.Trim().ToString();
+					string xName=xn["varName"].InnerText.ToUpper().Trim();
+					string xValue=xn["varValue"].InnerText.Trim();
 					if(xName=="STOREID")
 					{this.txtClientFlag.Text=xValue;}
 					if(xName=="SERVERURL")
@@ -1034,7 +1034,7 @@ namespace AU {
 
 		// 参数设置窗体 程序更新
 		private bool DownRule() {
-			if(this.txtSvrAddr.Text.ToString().Trim()=="") {
+			if(this.txtSvrAddr.Text.Trim()=="") {
 				this.ShowMsg("请输入服务器地址。");
 				this.txtSvrAddr.Focus();
 				return false;
@@ -1047,7 +1047,7 @@ namespace AU {
 			if(this.txtSvrAddr.Text.Substring(this.txtSvrAddr.Text.Trim().Length-1,1)!="/") {
 				this.txtSvrAddr.Text=this.txtSvrAddr.Text+"/";
 			}
-			if(this.txtClientFlag.Text.ToString()=="") {
+			if(this.txtClientFlag.Text=="") {
 				this.ShowMsg("请输入本机标识。");
 				this.txtClientFlag.Focus();
 				return false;
@@ -1125,7 +1125,6 @@ namespace AU {
 			// Check Run File
 			string FileNums=ReadServerConfig("FileNums");
 			if(FileNums=="") return false;
-			int iNums=0;
 			int iFNums=int.Parse(FileNums);
 			for(int i=0;i<iFNums;i++){
 				string data1=ReadServerConfig("A"+i.ToString());
@@ -1221,8 +1220,7 @@ namespace AU {
 			myProcess.StartInfo.CreateNoWindow=true;
 			try {
 				myProcess.Start();
-				System.IO.StreamReader sReader=myProcess.StandardOutput;
-				string strLines=sReader.ReadToEnd();
+				myProcess.StandardOutput.ReadToEnd();
 			} catch (Exception er) {
 				this.ShowError("文件解压缩失败："+er.Message+"。");
 				return false;
@@ -1245,7 +1243,6 @@ namespace AU {
 
 			//文件列表
 			string FileNums=ReadServerConfig("FileNums");
-			int iNums=0;
 			int iFNums=int.Parse(FileNums);
 			for(int i=0;i<iFNums;i++){
 
@@ -1283,10 +1280,9 @@ namespace AU {
 		// 复制资料文件到执行目录
 		private bool CopyDataFile(string CltPath, string StoreFlag,string BaseDBFile,string SQLFile) {
 			// 建立客户端目录
-			string Path=CltPath;
-			if(!Directory.Exists(Path)){
-				try {Directory.CreateDirectory(Path);}
-				catch(Exception er) {this.ShowError("无法创建目录 "+Path+" ，原因："+er.Message);return false;}
+			if(!Directory.Exists(CltPath)){
+				try {Directory.CreateDirectory(CltPath);}
+				catch(Exception er) {this.ShowError("无法创建目录 "+CltPath+" ，原因："+er.Message);return false;}
 			}
 			
 			//获取文件目录
@@ -1459,17 +1455,14 @@ namespace AU {
 			// 下载压缩文件
 			this.labDataPrompt.Text="正在下载数据，请稍候...";
 			Application.DoEvents();
-			string SvrAddr1=SvrAddr;
 			string Flag1=ReadStoreFlag(this.ReadClientConfig("CltFlag"));
 			string DownFile1=Flag1+pExtName;
 			string fSize1=ReadStoreConfig(this.pSvrStoreConfig,"FileSize");
-			if(!DownCompressFile(this.labDataPrompt,SvrAddr1,DownFile1,fSize1))
+			if(!DownCompressFile(this.labDataPrompt,SvrAddr,DownFile1,fSize1))
 			{this.SetControlState(true);this.StartMonitor();Application.DoEvents();return;} 
 				
 			// 解压压缩文件
-			string dirName1=Flag1;
-			string DownFile2=Flag1+pExtName;			
-			if(!ExpressFile(dirName1,DownFile2))
+			if(!ExpressFile(Flag1,DownFile1))
 			{this.SetControlState(true);StartMonitor();Application.DoEvents(); return;}
 
 
