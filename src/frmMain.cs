@@ -39,7 +39,7 @@ namespace AU {
 
 		string _SvrAddr;
 		string _FileName;
-		string _ClitPath;
+		string _CltPath;
 		int _FileSize;
 		int _DownFileNums;
 
@@ -74,7 +74,7 @@ namespace AU {
 		ButtonState pTab{get{return _iTab;} set{_iTab=value;}}
 		string pSvrAddr{get{return _SvrAddr;} set{_SvrAddr=value;}}
 		string pFileName{get{return _FileName;} set{_FileName=value;}}
-		string pClitPath{get{return _ClitPath;} set{_ClitPath=value;}}
+		string pCltPath{get{return _CltPath;} set{_CltPath=value;}}
 		int pFileSize{get{return _FileSize;} set{_FileSize=value;}}
 		int pFreq{get{return _Freq;} set{_Freq=value;}}
 		int pDownFileNums{get{return _DownFileNums;} set{_DownFileNums=value;}}
