@@ -49,7 +49,7 @@ namespace AU
 		public bool WriteSvrConfig(string ServerInfo,ListView lvwFile)
 		{
 			//写二进制文件配置文件                                                                                                                                              
-			string strResourcesFileName = Application.StartupPath + "\\Server.resources";
+			string strResourcesFileName = Application.StartupPath + "\\" + pCltServerFile;
 			ResourceWriter writer ;
 			if(File.Exists  (strResourcesFileName ))
 			{
@@ -102,7 +102,7 @@ namespace AU
 				writer.Close  ();
 
 				//保存服务器端配置文件为Server.Bin
-				File.Copy (strResourcesFileName ,Application.StartupPath + "\\Server.bin",true  );
+				File.Copy (strResourcesFileName ,Application.StartupPath + "\\" + pServerBin,true  );
 			}
 			catch
 			{

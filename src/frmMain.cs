@@ -1402,7 +1402,7 @@ namespace AU {
 			string DownMsg=this.DownConfig(this.labDataSvrAddr.Text,Flag+".bin",this.pSvrStoreConfigExt);
 			if(DownMsg!=""){ShowMsg(DownMsg); pnlDate.Text="无法下载店铺数据配置文件。";
 							this.labDataPrompt.Text="无法下载店铺数据配置文件。"; return;}
-			this.labDataArj.Text=ReadStoreFlag(this.ReadClientConfig("CltFlag"))+".ARJ";
+			this.labDataArj.Text=ReadStoreFlag(this.ReadClientConfig("CltFlag"))+pExtName;
 			this.labDataFileSize.Text=ReadStoreConfig(this.pSvrStoreConfig,"FileSize")+" KB";
 			this.labDataSvrVer.Text=ReadStoreConfig(this.pSvrStoreConfig,"FSerialID");
 			this.labDataCltVer.Text=ReadStoreConfig(this.pCltStoreConfig,"FSerialID");
