@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using Xunit;
 
 namespace AU.Tests {
-	// shared/JOBS.md 的每项工作一个测试
+	// 程序的每项工作一个测试
 	public class JobTests : WindowTest {
 		const DialogResult OK = DialogResult.OK;
 
